@@ -536,7 +536,7 @@ namespace BattleWorms
         {
 
             SoundEffect.MasterVolume = .5f;
-            titleSound.Play(.5f);
+            titleSound.Play(.5f, 0f, 0f);
             currentGameState = GameState.MenuScreen;
         }
 

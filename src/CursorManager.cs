@@ -89,9 +89,8 @@ namespace BattleWorms
 
         public override void Draw(GameTime gameTime)
         {
-            spriteBatch.Begin(SpriteBlendMode.AlphaBlend
-                         , SpriteSortMode.FrontToBack
-                         , SaveStateMode.None);
+            spriteBatch.Begin(SpriteSortMode.FrontToBack
+                         , BlendState.AlphaBlend);
 
             spriteBatch.Draw(cursorTexture, cursorPosition, null, Color.White, 0, Vector2.Zero, 0.25f, SpriteEffects.None, 0);
 

@@ -156,7 +156,7 @@ namespace BattleWorms
                                 tile.hitChanged = false;
 
                                 SoundEffect.MasterVolume = 0.5f;
-                                BattleWormsGame.squishieSound.Play(0.5f);
+                                BattleWormsGame.squishieSound.Play(0.5f, 0f, 0f);
                                 // This blocks the game thread for half a second so the strike can
                                 // be seen and heard. No input, update or other drawing happens
                                 // during that time.
@@ -175,7 +175,7 @@ namespace BattleWorms
                                 tile.hitChanged = false;
 
                                 SoundEffect.MasterVolume = 0.5f;
-                                BattleWormsGame.splatSound.Play(0.5f);
+                                BattleWormsGame.splatSound.Play(0.5f, 0f, 0f);
                                 System.Threading.Thread.Sleep(500);
 
                                 finishedDrawing = false;

@@ -92,7 +92,7 @@ namespace BattleWorms
                 else
                 {
                     SoundEffect.MasterVolume = 0.5f;
-                    BattleWormsGame.bonkSound.Play(0.5f);
+                    BattleWormsGame.bonkSound.Play(0.5f, 0f, 0f);
                 }
             }
             else
@@ -108,7 +108,7 @@ namespace BattleWorms
                 else
                 {
                     SoundEffect.MasterVolume = 0.5f;
-                    BattleWormsGame.bonkSound.Play(0.5f);
+                    BattleWormsGame.bonkSound.Play(0.5f, 0f, 0f);
                 }
 
             }
@@ -148,7 +148,7 @@ namespace BattleWorms
                 // outside the board.
                 position = positionTemp;
                 SoundEffect.MasterVolume = 0.5f;
-                BattleWormsGame.bonkSound.Play(0.5f);
+                BattleWormsGame.bonkSound.Play(0.5f, 0f, 0f);
             }
 
 

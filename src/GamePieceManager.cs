@@ -4,7 +4,6 @@ using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
-using Microsoft.Xna.Framework.Storage;
 
 namespace BattleWorms
 {
@@ -391,7 +390,7 @@ namespace BattleWorms
                     {
                         // MasterVolume is global and changes the volume of every sound effect.
                         SoundEffect.MasterVolume = .5f;
-                        BattleWormsGame.bonkSound.Play(.5f);
+                        BattleWormsGame.bonkSound.Play(.5f, 0f, 0f);
                     }
                 }
             }

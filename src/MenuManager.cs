@@ -96,9 +96,8 @@ namespace BattleWorms
 
         public override void Draw(GameTime gameTime)
         {
-            spriteBatch.Begin(SpriteBlendMode.AlphaBlend
-                         , SpriteSortMode.FrontToBack
-                         , SaveStateMode.None);
+            spriteBatch.Begin(SpriteSortMode.FrontToBack
+                         , BlendState.AlphaBlend);
 
             foreach (MenuItem itm in menuItemList)
             {
