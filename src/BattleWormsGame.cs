@@ -588,11 +588,12 @@ namespace BattleWorms
             List<Tile> nonHitTiles = getNonHitTiles(gameBoardManager.gameBoardPlayer2.tileArray);
             // This Random is created fresh on each call and is seeded from the clock.
             Random rand = new Random();
-            // The random index can pick the same tile twice. When that happens fewer distinct
-            // tiles get targeted, yet P1ShotFired is still set to the full count below.
+            // A tile already targeted is drawn again, so each shot targets a tile of its own.
             for (int i = 0; i < (Math.Min(P1NumOfAttacks, nonHitTiles.Count)); i++)
             {
                 int randomTile = rand.Next(nonHitTiles.Count);
+                while (nonHitTiles[randomTile].isTargeted)
+                    randomTile = rand.Next(nonHitTiles.Count);
                 nonHitTiles[randomTile].isTargeted = true;
             }
             // Marking every shot as fired makes the Stomp button show up and stops this method
