@@ -16,8 +16,6 @@ namespace BattleWorms.Tests
 	/// </summary>
 	public class JobTests
 	{
-		static Vector2 Centre(Tile tile) { return tile.position + new Vector2(20, 20); }
-
 		[Fact]
 		public void Job1_StartOpensTheTitleScreenAndPlaysTheThemeOnRepeat()
 		{

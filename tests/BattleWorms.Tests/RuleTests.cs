@@ -130,12 +130,12 @@ namespace BattleWorms.Tests
 				// Two living worms for player 1: two shots.
 				s.ToPlay(() => HitAllBut(Board1, new[] { Board1[0, 0], Board1[0, 1], Board1[2, 0], Board1[2, 1], Board1[2, 2] }))
 					.Then(() => Board2[3, 3].isHit = true)
-					.Cursor(() => Board2[3, 3].position + new Vector2(20, 20)).Press("A")
+					.Cursor(() => Centre(Board2[3, 3])).Press("A")
 					.Then(() => Assert.False(Board2[3, 3].isTargeted))
-					.Cursor(() => Board2[4, 4].position + new Vector2(20, 20)).Press("A").Press("A")
+					.Cursor(() => Centre(Board2[4, 4])).Press("A").Press("A")
 					.Then(() => Assert.True(!Board2[4, 4].isTargeted && s.game.P1ShotFired == 0))
-					.Press("A").Cursor(() => Board2[5, 5].position + new Vector2(20, 20)).Press("A")
-					.Cursor(() => Board2[6, 6].position + new Vector2(20, 20)).Press("A")
+					.Press("A").Cursor(() => Centre(Board2[5, 5])).Press("A")
+					.Cursor(() => Centre(Board2[6, 6])).Press("A")
 					.Run();
 				Assert.True(Board2[4, 4].isTargeted && Board2[5, 5].isTargeted);
 				Assert.False(Board2[6, 6].isTargeted);

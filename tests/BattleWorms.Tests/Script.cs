@@ -135,6 +135,8 @@ namespace BattleWorms.Tests
 			return this;
 		}
 
+		public static Vector2 Centre(Tile tile) { return tile.position + new Vector2(20, 20); }
+
 		public static void HitAllBut(Tile[,] board, IEnumerable<Tile> keep)
 		{
 			foreach (Tile tile in board)
