@@ -575,6 +575,7 @@ namespace BattleWorms
                 nonHitTiles[i].isHit = true;
                 nonHitTiles[i].hitChanged = true;
             }
+            gameBoardManager.gameBoardPlayer1.finishedDrawing = false;
 
 
             // Setting P1TurnStart makes the next Player1Turn pass zero P1ShotFired before any

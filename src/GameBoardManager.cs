@@ -150,6 +150,8 @@ namespace BattleWorms
                     }
                 }
             }
+            // Only a Draw with no new hit left sets it true again.
+            gameBoardPlayer2.finishedDrawing = false;
         }
 
         /// <summary>

@@ -54,6 +54,29 @@ namespace BattleWorms.Tests
 			}).Run();
 		}
 
+		[Fact]
+		public void NextTrialShotsWaitForTheNewHitsAndNumberTheLivingWorms()
+		{
+			Script s = NewGame();
+			// The player's two living worms against the computer's 5-unit worm; the computer's one
+			// attack can only squish the player's first worm, at Board1[0, 1].
+			s.ToPlay(() =>
+			{
+				HitAllBut(Board1, new[] { Board1[0, 1], Board1[2, 0], Board1[2, 1], Board1[2, 2] });
+				HitAllBut(Board2, P2[4].tileList);
+			}).Cursor(750, 120);
+			// No Draw from the stomp through the next turn's first Update, as on a slow machine.
+			for (int frame = 0; frame < 6; frame++)
+			{
+				bool down = frame == 0;
+				s.Then(() => { StartupHook.SetButton("A", down); s.game.SuppressDraw(); });
+			}
+			s.Wait(12).Run();
+			Assert.Equal(GameState.Player1Turn, BattleWormsGame.currentGameState);
+			Assert.True(P1[0].isDestroyed && !P1[1].isDestroyed);
+			Assert.Equal(1, Board2.Cast<Tile>().Count(tile => tile.isTargeted));
+		}
+
 		static Tile NewTile(int x, int y)
 		{
 			return new Tile(null, null, null, null, new Vector2(x * 50, y * 50), new Point(50, 50), Point.Zero, Point.Zero, new Point(x, y));
