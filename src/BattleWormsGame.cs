@@ -42,6 +42,7 @@ namespace BattleWorms
         public int baseTileSize { get; set; }
 
         GamePadState oldGPState;
+        KeyboardState oldKBState;
 
         public PlayerIndex pi;
         public SoundEffect titleSound;
@@ -394,7 +395,7 @@ namespace BattleWorms
                     if (!Guide.IsTrialMode)
                     {
                         if (oldGPState.Buttons.A != ButtonState.Pressed && gamepadOne.Buttons.A == ButtonState.Pressed ||
-                            Keyboard.GetState().IsKeyDown(Keys.A))
+                            Keyboard.GetState().IsKeyDown(Keys.A) && oldKBState.IsKeyUp(Keys.A))
                         {
                             ClickOpponentsTile();
                         }
@@ -505,9 +506,10 @@ namespace BattleWorms
 
             }
 
-            // The current pad state is saved last so the next frame can detect newly pressed
-            // buttons.
+            // The current pad and keyboard states are saved last so the next frame can detect
+            // newly pressed buttons.
             oldGPState = gamepadOne;
+            oldKBState = Keyboard.GetState();
         }
 
         private void catchBuyGameButtonPress()

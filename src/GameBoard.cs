@@ -33,6 +33,10 @@ namespace BattleWorms
         /// a pass in which no tile had hitChanged set.
         /// </summary>
         public bool finishedDrawing = false;
+        /// <summary>
+        /// Set when a new hit has been drawn, so the next Draw pauses once that frame is on screen.
+        /// </summary>
+        bool pauseBeforeNextDraw = false;
 
         Point frameSize;
         public float scale;
@@ -134,6 +138,13 @@ namespace BattleWorms
         /// </summary>
         public void Draw(GameTime gameTime, SpriteBatch spriteBatch)
         {
+            // This blocks the game thread for half a second so the last new hit, shown by now, can
+            // be seen and heard. No input, update or other drawing happens during that time.
+            if (pauseBeforeNextDraw)
+            {
+                System.Threading.Thread.Sleep(500);
+                pauseBeforeNextDraw = false;
+            }
             DrawBasics(gameTime, spriteBatch);
 
 
@@ -157,10 +168,7 @@ namespace BattleWorms
 
                                 SoundEffect.MasterVolume = 0.5f;
                                 BattleWormsGame.squishieSound.Play(0.5f, 0f, 0f);
-                                // This blocks the game thread for half a second so the strike can
-                                // be seen and heard. No input, update or other drawing happens
-                                // during that time.
-                                System.Threading.Thread.Sleep(500);
+                                pauseBeforeNextDraw = true;
 
                                 finishedDrawing = false;
                                 return;
@@ -176,7 +184,7 @@ namespace BattleWorms
 
                                 SoundEffect.MasterVolume = 0.5f;
                                 BattleWormsGame.splatSound.Play(0.5f, 0f, 0f);
-                                System.Threading.Thread.Sleep(500);
+                                pauseBeforeNextDraw = true;
 
                                 finishedDrawing = false;
                                 return;

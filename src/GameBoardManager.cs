@@ -176,15 +176,17 @@ namespace BattleWorms
 
 
         /// <summary>
-        /// Player 2 pieces append to their existing tileList, so calling this twice adds duplicate
-        /// tiles. Player 1 pieces get a fresh list instead.
+        /// Occupancy and every piece's tileList are worked out afresh from the pieces' current
+        /// places, so calling this again after a piece moves leaves none of its old tiles behind.
         /// </summary>
         public void setTileIsOccupied(GamePieceManager gpm)
         {
             Tile[,] tileArray = gameBoardPlayer2.tileArray;
+            foreach (Tile tile in tileArray) tile.isOccupied = false;
             for (int i = 0; i < gpm.P2gamePieceArray.Length; i++)
             {
                 GamePiece gamePiece = gpm.P2gamePieceArray[i];
+                gamePiece.tileList.Clear();
                 // Rectangle.Intersects excludes shared edges, so a piece exactly aligned to the
                 // grid claims only the tiles it covers.
                 Rectangle pieceRectangle = gamePiece.getCollisionRectangle();
@@ -197,8 +199,6 @@ namespace BattleWorms
 
                         if (pieceRectangle.Intersects(tileRectangle))
                         {
-                            // isOccupied is only ever set to true here. Moving a piece away leaves
-                            // its old tiles marked occupied.
                             tile.isOccupied = true;
                             gamePiece.tileList.Add(tile);
                         }
@@ -208,6 +208,7 @@ namespace BattleWorms
             }
 
             Tile[,] tileArray1 = gameBoardPlayer1.tileArray;
+            foreach (Tile tile in tileArray1) tile.isOccupied = false;
             for (int i = 0; i < gpm.P1gamePieceArray.Length; i++)
             {
                 List<Tile> tileList = new List<Tile>();
@@ -319,8 +320,8 @@ namespace BattleWorms
             gameBoardPlayer2.LoadContent((BattleWormsGame)this.Game);
 
 
-            // These static rectangles are used by GamePiece.RotatePiece, so they must be set
-            // before any rotation.
+            // These static rectangles give the pieces their board bounds, so they must be set
+            // before GamePieceManager builds the pieces.
             BattleWormsGame.player1BoardRectangle = gameBoardPlayer1.GetGameBoardBounds();
             BattleWormsGame.player2BoardRectangle = gameBoardPlayer2.GetGameBoardBounds();
 

@@ -80,11 +80,11 @@ namespace BattleWorms
 
         public void RotatePiece()
         {
-            // The limit is checked against player 1's board only. Unrotating needs room for the
+            // The limit is checked against the piece's own board. Unrotating needs room for the
             // full height below position.
             if (isRotated)
             {
-                if (position.Y <= ((BattleWormsGame.player1BoardRectangle.Bottom) - pieceSize.Y))
+                if (position.Y <= ((this.gameBoardBoundry.Bottom) - pieceSize.Y))
                 {
                     this.rotatation += 90;
                     isRotated = false;
@@ -99,7 +99,7 @@ namespace BattleWorms
             {
                 // Rotating makes the piece pieceSize.Y wide, so it needs that much room to the
                 // right of position.
-                if (position.X <= ((BattleWormsGame.player1BoardRectangle.Right) - pieceSize.Y))
+                if (position.X <= ((this.gameBoardBoundry.Right) - pieceSize.Y))
                 {
                     this.rotatation += -90;
                     isRotated = true;

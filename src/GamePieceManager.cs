@@ -77,7 +77,7 @@ namespace BattleWorms
         public override void Initialize()
         {
             // Set game piece size for player 1
-            P1gamePieceSize2 = new Vector2(transformX(38), transformY(75));
+            P1gamePieceSize2 = new Vector2(transformX(38), transformY(76));
             // Player 1 cells are 38 pixels, so a piece's height is its cell count times 38: three
             // cells give 114 and five give 190.
             P1gamePieceSize3 = new Vector2(transformX(38), transformY(114));

@@ -78,6 +78,12 @@ namespace BattleWorms.Tests
 				Assert.Equal(17, Board2.Cast<Tile>().Count(tile => tile.isOccupied));
 				Assert.Equal(new[] { 2, 3, 3, 4, 5 }, P2.Select(piece => piece.tileList.Count));
 			}
+			// The computer's 5-unit worm at its board's right edge has no room there to turn.
+			P2[4].position = Board2[9, 0].position;
+			if (P2[4].isRotated)
+				P2[4].RotatePiece();
+			P2[4].RotatePiece();
+			Assert.False(P2[4].isRotated);
 		}
 
 		[Fact]
@@ -105,6 +111,7 @@ namespace BattleWorms.Tests
 			Assert.Equal(GameState.Player1Turn, BattleWormsGame.currentGameState);
 			Assert.Equal(17, Board1.Cast<Tile>().Count(tile => tile.isOccupied));
 			Assert.Equal(new[] { 2, 3, 3, 4, 5 }, P1.Select(piece => piece.tileList.Count));
+			Assert.Equal(new[] { 2, 3, 3, 4, 5 }, P2.Select(piece => piece.tileList.Count));
 			Assert.All(P1[4].tileList, tile => Assert.Equal(8, tile.gridCoordinate.X));
 		}
 
