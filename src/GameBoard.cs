@@ -71,10 +71,10 @@ namespace BattleWorms
             frameSize = new Point(finalTileSize, finalTileSize);
             // The array is rebuilt here, so calling LoadContent again throws away all hits and
             // tile state.
-            tileArray = new Tile[10, 10];
-            for (int k = 0; k < 10; k++)
+            tileArray = new Tile[xSize, ySize];
+            for (int k = 0; k < xSize; k++)
             {
-                for (int l = 0; l < 10; l++)
+                for (int l = 0; l < ySize; l++)
                 {
                     // Index [k, l] is column k and row l, so a tile's pixel position is its index
                     // times the tile size plus the board origin.
@@ -88,11 +88,9 @@ namespace BattleWorms
 
         public void DrawBasics(GameTime gameTime, SpriteBatch spriteBatch)
         {
-            int i = 0;
-            int j = 0;
-            for (i = 0; i < 10; i++)
+            for (int i = 0; i < xSize; i++)
             {
-                for (j = 0; j < 10; j++)
+                for (int j = 0; j < ySize; j++)
                 {
                     Tile tile = tileArray[i, j];
 
@@ -101,11 +99,9 @@ namespace BattleWorms
             }
 
             //Draw all hit markers after the grid lines
-            i = 0;
-            j = 0;
-            for (i = 0; i < 10; i++)
+            for (int i = 0; i < xSize; i++)
             {
-                for (j = 0; j < 10; j++)
+                for (int j = 0; j < ySize; j++)
                 {
                     Tile wt = tileArray[i, j];
 
@@ -148,9 +144,9 @@ namespace BattleWorms
             DrawBasics(gameTime, spriteBatch);
 
 
-            for (int i = 0; i < 10; i++)
+            for (int i = 0; i < xSize; i++)
             {
-                for (int j = 0; j < 10; j++)
+                for (int j = 0; j < ySize; j++)
                 {
                     Tile tile = tileArray[i, j];
 
@@ -240,10 +236,9 @@ namespace BattleWorms
 
         public Rectangle GetGameBoardBounds()
         {
-            // The bounds are the tile size times 10, the same grid size that LoadContent builds.
-            Rectangle myRec = new Rectangle(tileZeroStartingPoint.X, tileZeroStartingPoint.Y, (int)(frameSize.X * 10f), (int)(frameSize.Y * 10f));
-
-            return myRec;
+            // The bounds are the tile size times xSize and ySize, the same grid size that LoadContent
+            // builds.
+            return new Rectangle(tileZeroStartingPoint.X, tileZeroStartingPoint.Y, frameSize.X * xSize, frameSize.Y * ySize);
         }
 
 
