@@ -259,7 +259,6 @@ namespace BattleWorms
 
             p2PieceState = "\n" + pieceToCheck.pieceName + " is Destroyed = " + pieceToCheck.isDestroyed.ToString();
 
-            Tile p1Tile = gameBoardManager.getTileAtCurrentPosition(gameBoardManager.gameBoardPlayer1, gameCursorPosition);
             debugTextP1 = "X:" + checkCursorPosition.X.ToString() + "Y:" + checkCursorPosition.Y.ToString();
 
             // Each side gets one attack per worm it still has, but never more than the number of
@@ -614,7 +613,6 @@ namespace BattleWorms
                 for (int y = 0; y < 10; y++)
                 {
                     Tile t = ta[x, y];
-                    GamePiece pieceTocheck = gameBoardManager.getPieceAtCurrentPosition(gamePieceManager, t.position);
                     if (t.isHit == false)
                     {
                         nonHitTiles.Add(t);
@@ -634,7 +632,6 @@ namespace BattleWorms
                 // to two wounded tiles therefore scores between 2 and 3 and always outranks a tile
                 // with one such neighbour.
                 t.hitScore = (decimal)rnd.NextDouble();
-                Tile[,] trueBoard = gameBoardManager.gameBoardPlayer1.tileArray;
 
                 List<Tile> adjTiles = getAdjacentTiles(t);
                 foreach (Tile adjT in adjTiles)
