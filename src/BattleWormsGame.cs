@@ -237,7 +237,7 @@ namespace BattleWorms
         {
             base.Update(gameTime);
 
-            Microsoft.Xna.Framework.Input.GamePadState gamepadOne = Microsoft.Xna.Framework.Input.GamePad.GetState(pi);
+            GamePadState newGPState = GamePad.GetState(pi);
 
             gameCursorPosition = cursorManager.cursorPosition;
 
@@ -251,9 +251,9 @@ namespace BattleWorms
             cursorManager.Enabled = cursorOn;
             cursorManager.Visible = cursorOn;
 
-            Tile previousTile = gameBoardManager.getTileAtCurrentPosition(gameBoardManager.gameBoardPlayer2, gameCursorPosition);
-            debugText = "Total Shots Fires: " + totalShotsFired + "GameState:"+ currentGameState.ToString()+ "; current tile:" + previousTile.gridCoordinate.X.ToString() + ", " + previousTile.gridCoordinate.Y.ToString() +
-                "\n Tile hit:" + previousTile.isHit.ToString() + "; Tile Occupied:" + previousTile.isOccupied.ToString()+ " attacks = " + P2NumOfAttacks.ToString() ;
+            Tile tileAtCursor = gameBoardManager.getTileAtCurrentPosition(gameBoardManager.gameBoardPlayer2, gameCursorPosition);
+            debugText = "Total Shots Fires: " + totalShotsFired + "GameState:"+ currentGameState.ToString()+ "; current tile:" + tileAtCursor.gridCoordinate.X.ToString() + ", " + tileAtCursor.gridCoordinate.Y.ToString() +
+                "\n Tile hit:" + tileAtCursor.isHit.ToString() + "; Tile Occupied:" + tileAtCursor.isOccupied.ToString()+ " attacks = " + P2NumOfAttacks.ToString() ;
 
             GamePiece pieceToCheck = gameBoardManager.getPieceAtCurrentPosition(gamePieceManager, gameCursorPosition);
 
@@ -353,7 +353,7 @@ namespace BattleWorms
 
                     KeyboardState stateA = Keyboard.GetState();
 
-                    if (stateA.IsKeyDown(Keys.A) || oldGPState.Buttons.A != ButtonState.Pressed && gamepadOne.Buttons.A == ButtonState.Pressed)
+                    if (stateA.IsKeyDown(Keys.A) || oldGPState.Buttons.A != ButtonState.Pressed && newGPState.Buttons.A == ButtonState.Pressed)
                     {
                         // The start button accepts a press only when the cursor is inside its
                         // rectangle, edges included, and every worm is set.
@@ -393,7 +393,7 @@ namespace BattleWorms
                     // Only the full version lets the player choose targets by hand.
                     if (!Guide.IsTrialMode)
                     {
-                        if (oldGPState.Buttons.A != ButtonState.Pressed && gamepadOne.Buttons.A == ButtonState.Pressed ||
+                        if (oldGPState.Buttons.A != ButtonState.Pressed && newGPState.Buttons.A == ButtonState.Pressed ||
                             Keyboard.GetState().IsKeyDown(Keys.A) && oldKBState.IsKeyUp(Keys.A))
                         {
                             ClickOpponentsTile();
@@ -427,7 +427,7 @@ namespace BattleWorms
 
                         // Keyboard A is read as a held key, but the gamepad A is edge-detected
                         // against the previous frame's state.
-                        if (state.IsKeyDown(Keys.A) || oldGPState.Buttons.A != ButtonState.Pressed && gamepadOne.Buttons.A == ButtonState.Pressed)
+                        if (state.IsKeyDown(Keys.A) || oldGPState.Buttons.A != ButtonState.Pressed && newGPState.Buttons.A == ButtonState.Pressed)
                         {
                             if (checkCursorPosition.X <= launchAttackButtonRectangle.X + launchAttackButtonRectangle.Width && checkCursorPosition.X >= launchAttackButtonRectangle.X && checkCursorPosition.Y <= launchAttackButtonRectangle.Y + launchAttackButtonRectangle.Height && checkCursorPosition.Y >= launchAttackButtonRectangle.Y)
                             {
@@ -466,7 +466,7 @@ namespace BattleWorms
 
                     CPUAttack();
 
-                    if (Keyboard.GetState().IsKeyDown(Keys.X) || (oldGPState.Buttons.X != ButtonState.Pressed && gamepadOne.Buttons.X == ButtonState.Pressed))
+                    if (Keyboard.GetState().IsKeyDown(Keys.X) || (oldGPState.Buttons.X != ButtonState.Pressed && newGPState.Buttons.X == ButtonState.Pressed))
                     {
                         currentGameState = GameState.Player1Turn;
                         P1TurnStart = true;
@@ -507,7 +507,7 @@ namespace BattleWorms
 
             // The current pad and keyboard states are saved last so the next frame can detect
             // newly pressed buttons.
-            oldGPState = gamepadOne;
+            oldGPState = newGPState;
             oldKBState = Keyboard.GetState();
         }
 
@@ -691,23 +691,23 @@ namespace BattleWorms
         protected void ClickOpponentsTile()
         {
 
-            Tile previousTile = gameBoardManager.getTileAtCurrentPosition(gameBoardManager.gameBoardPlayer2, gameCursorPosition);
+            Tile tileAtCursor = gameBoardManager.getTileAtCurrentPosition(gameBoardManager.gameBoardPlayer2, gameCursorPosition);
 
 
 
             // A tile that is already hit cannot be targeted. Clicking a targeted tile un-targets
             // it and refunds the shot, so P1ShotFired stays equal to the number of targeted tiles.
-            if (previousTile.isInitialized && !previousTile.isHit)
+            if (tileAtCursor.isInitialized && !tileAtCursor.isHit)
             {
-                if (previousTile.isTargeted)
+                if (tileAtCursor.isTargeted)
                 {
-                    previousTile.isTargeted = false;
+                    tileAtCursor.isTargeted = false;
                     P1ShotFired -= 1;
                 }
 
                 else if (P1ShotFired < P1NumOfAttacks)
                 {
-                    previousTile.isTargeted = true;
+                    tileAtCursor.isTargeted = true;
                     P1ShotFired += 1;
                 }
             }
