@@ -110,16 +110,16 @@ namespace BattleWorms
         }
 
         /// <summary>
-        /// These coordinates must match the player 1 positions in Initialize. Only positions are
-        /// restored here.
+        /// The player 1 pieces go back to their docked positions from Initialize. Only positions
+        /// are restored here.
         /// </summary>
         public void ResetPieces()
         {
-            P1piece2unit.position = new Vector2(transformX(845), transformY(35));
-            P1piece3unit.position = new Vector2(transformX(915), transformY(35));
-            P1piece3unit2.position = new Vector2(transformX(985), transformY(35));
-            P1piece4unit.position = new Vector2(transformX(1055), transformY(35));
-            P1piece5unit.position = new Vector2(transformX(1125), transformY(35));
+            P1piece2unit.position = P1piecePosistion2;
+            P1piece3unit.position = P1piecePosistion3;
+            P1piece3unit2.position = P1piecePosistion32;
+            P1piece4unit.position = P1piecePosistion4;
+            P1piece5unit.position = P1piecePosistion5;
         }
         protected override void LoadContent()
         {
@@ -185,9 +185,8 @@ namespace BattleWorms
         /// </summary>
         GamePiece getSelectedPiece()
         {
-            int length = P1gamePieceArray.Length;
             GamePiece outPiece = new GamePiece();
-            for (int i = 0; i < length; i++)
+            for (int i = 0; i < P1gamePieceArray.Length; i++)
             {
                 if (P1gamePieceArray[i].isSelected == true)
                 {
@@ -203,17 +202,14 @@ namespace BattleWorms
         /// </summary>
         void clickPiece()
         {
-            int length = P1gamePieceArray.Length;
-            GamePiece thisPiece = new GamePiece();
-
             if (InputHelper.GamePads[((BattleWormsGame)Game).pi].APressed)
             {
                 GamePiece previousSelected = getSelectedPiece();
                 Vector2 cursorPosition = BattleWormsGame.gameCursorPosition;
 
-                for (int i = 0; i < length; i++)
+                for (int i = 0; i < P1gamePieceArray.Length; i++)
                 {
-                    thisPiece = P1gamePieceArray[i];
+                    GamePiece thisPiece = P1gamePieceArray[i];
                     // Hit test with inclusive edges. A rotated piece swaps width and height: a
                     // rotated three-cell player 1 piece spans 114 by 38.
                     if (!thisPiece.isRotated && (cursorPosition.X >= thisPiece.position.X
@@ -243,8 +239,7 @@ namespace BattleWorms
         bool isAnyPieceSelected()
         {
             bool isSelected = false;
-            int length = P1gamePieceArray.Length;
-            for (int i = 0; i < length; i++)
+            for (int i = 0; i < P1gamePieceArray.Length; i++)
             {
                 if (P1gamePieceArray[i].isSelected == true)
                 {
@@ -273,12 +268,9 @@ namespace BattleWorms
         {
             int randomRow = rnd.Next(10);
             int randomCol = rnd.Next(10);
-            bool randomRotate = (rnd.NextDouble() > .5) ? true : false;
-            Vector2 newPos;
+            bool randomRotate = rnd.NextDouble() > .5;
             
-            Tile thisTile = gb.tileArray[randomRow, randomCol];
-            newPos = thisTile.position;
-            gp.position = newPos;
+            gp.position = gb.tileArray[randomRow, randomCol].position;
             if(randomRotate)
             {
                 gp.RotatePiece();
@@ -303,9 +295,7 @@ namespace BattleWorms
         private Boolean pieceCollision(GamePiece gamePiece, GamePiece[] gamePieceArray)
         {
             Rectangle pieceRect = gamePiece.getCollisionRectangle();
-            Boolean result = false;
-            int length = gamePieceArray.Length;
-            for (int i = 0; i < length; i++)
+            for (int i = 0; i < gamePieceArray.Length; i++)
             {
                 if (gamePiece.pieceName != gamePieceArray[i].pieceName)
                 {
@@ -316,7 +306,7 @@ namespace BattleWorms
                 }
             }
 
-            return result;
+            return false;
         }
 
         public override void Update(GameTime gameTime)
