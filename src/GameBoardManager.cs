@@ -39,15 +39,13 @@ namespace BattleWorms
         /// </summary>
         public int transformX(int x)
         {
-            BattleWormsGame game = (BattleWormsGame)this.Game;
-            return game.TransformXForTitleSafe(x);
+            return ((BattleWormsGame)this.Game).TransformXForTitleSafe(x);
 
         }
 
         public int transformY(int y)
         {
-            BattleWormsGame game = (BattleWormsGame)this.Game;
-            return game.TransformYForTitleSafe(y);
+            return ((BattleWormsGame)this.Game).TransformYForTitleSafe(y);
 
         }
 
@@ -310,14 +308,14 @@ namespace BattleWorms
 
             this.gameBoardPlayer1 = new GameBoard(new Point(transformX(845), transformY(255)), true, 0.75f,
                 GameBoard.PlayerIndicator.player1, ((BattleWormsGame)this.Game).baseTileSize);
-            // Boards need the concrete game for textures and tile size. Bounds are read only after
-            // LoadContent has built the tiles.
-            gameBoardPlayer1.LoadContent((BattleWormsGame)this.Game);
+            // Boards load their textures through the game. Bounds are read only after LoadContent
+            // has built the tiles.
+            gameBoardPlayer1.LoadContent(this.Game);
 
             //GameBoard2
             this.gameBoardPlayer2 = new GameBoard(new Point(transformX(72), transformY(25)), true, 1.18f,
                 GameBoard.PlayerIndicator.player2, ((BattleWormsGame)this.Game).baseTileSize);
-            gameBoardPlayer2.LoadContent((BattleWormsGame)this.Game);
+            gameBoardPlayer2.LoadContent(this.Game);
 
 
             // These static rectangles give the pieces their board bounds, so they must be set

@@ -33,8 +33,7 @@ namespace BattleWorms
         }
         protected override void LoadContent()
         {
-            Game game = this.Game;
-            menuImageSheet = game.Content.Load<Texture2D>("Images\\gameMenuText");
+            menuImageSheet = Game.Content.Load<Texture2D>("Images\\gameMenuText");
             spriteBatch = new SpriteBatch(GraphicsDevice);
 
             // The items are stacked one item height apart below menuStartPosition, with Start
