@@ -103,23 +103,23 @@ namespace BattleWorms
             {
                 for (int j = 0; j < ySize; j++)
                 {
-                    Tile wt = tileArray[i, j];
+                    Tile tile = tileArray[i, j];
 
-                    if (wt.isHit)
+                    if (tile.isHit)
                     {
-                        if ((wt.isOccupied))
+                        if ((tile.isOccupied))
                         {
-                            if (wt.hitChanged != true)
+                            if (tile.hitChanged != true)
                             {
-                                spriteBatch.Draw(gridHitOccupied, wt.position,
+                                spriteBatch.Draw(gridHitOccupied, tile.position,
                                     null, Color.White, 0, Vector2.Zero, scale, SpriteEffects.None, 1f);
                             }
                         }
                         else
                         {
-                            if (wt.hitChanged != true)
+                            if (tile.hitChanged != true)
                             {
-                                spriteBatch.Draw(gridHit, wt.position,
+                                spriteBatch.Draw(gridHit, tile.position,
                                     null, Color.White, 0, Vector2.Zero, scale, SpriteEffects.None, 1f);
                             }
                         }
@@ -214,13 +214,13 @@ namespace BattleWorms
                 }
             }
 
-            finishedDrawing = setFinishedDrawing();
+            finishedDrawing = checkFinishedDrawing();
         }
 
         /// <summary>
         /// Returns true only when no tile still has an unseen hit. An empty array also gives true.
         /// </summary>
-        public bool setFinishedDrawing()
+        public bool checkFinishedDrawing()
         {
             bool finishedDrawing = true;
             foreach (Tile tile in tileArray)

@@ -14,8 +14,8 @@ namespace BattleWorms
 		public void Update(Game game) 
 		{
 			// All four pads update every frame, connected or not.
-			foreach (GamePadHelper I in gamePads)
-				I.Update(game);
+			foreach (GamePadHelper gamePad in gamePads)
+				gamePad.Update(game);
 		}
 	}
 }
